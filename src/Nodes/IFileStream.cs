@@ -1,0 +1,9 @@
+namespace Mirelio.Nodes;
+
+/// <summary>
+/// Exposes the name of the file behind a stream.
+/// </summary>
+public interface IFileStream
+{
+	string FileName { get; }
+}
