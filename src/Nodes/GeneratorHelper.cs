@@ -1,4 +1,3 @@
-using Parser;
 using System;
 using System.Text;
 

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Eusoft.ServiceModel;
-using Eusoft.ServiceModel.Channels;
+using Talnovia.ServiceModel;
 
 namespace Mirelio.Nodes
 {

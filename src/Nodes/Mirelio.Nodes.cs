@@ -1,5 +1,4 @@
-using Eusoft.ServiceModel;
-using Parser;
+using Talnovia.ServiceModel;
 using System;
 using System.Collections.Generic;
 using System.Extension;
@@ -312,7 +311,7 @@ namespace Mirelio.Nodes
         protected object _value;
 
         /// <summary>
-        /// Applied by AppendChild when a child is appended with NodeParentDisposition.Default.
+        /// Applied by AppendChild when a child is appended with NodeParentDisposition.UseDeafault.
         /// </summary>
         protected NodeParentDisposition _childrenParentDisposition;
         #region Initialize
@@ -387,10 +386,10 @@ namespace Mirelio.Nodes
                 _childNodes = new List<INode>();
             }
             _childNodes.Add(node);
-            NodeParentDisposition disposition = parentDispositon == NodeParentDisposition.Default ? _childrenParentDisposition : parentDispositon;
-            // With Default or Override the child's Parent is replaced by this node; any other
+            NodeParentDisposition disposition = parentDispositon == NodeParentDisposition.UseDeafault ? _childrenParentDisposition : parentDispositon;
+            // With UseDeafault or Override the child's Parent is replaced by this node; any other
             // disposition leaves the existing parent.
-            if (disposition == NodeParentDisposition.Default || disposition == NodeParentDisposition.Override)
+            if (disposition == NodeParentDisposition.UseDeafault || disposition == NodeParentDisposition.Override)
             {
                 node.Parent = this;
             }

@@ -1,5 +1,4 @@
 using Mirelio.Nodes;
-using Parser;
 using System;
 using System.Collections;
 using System.Collections.Generic;

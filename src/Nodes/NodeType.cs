@@ -1,5 +1,5 @@
 using System;
-using Eusoft.ServiceModel;
+using Talnovia.ServiceModel;
 
 namespace Mirelio.Nodes
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Eusoft.ServiceModel;
-using Eusoft.ServiceModel.Channels;
+using Talnovia.ServiceModel;
 
 namespace Mirelio.Nodes
 {

@@ -1,6 +1,6 @@
 using Mirelio.Nodes;
 using System;
-using Eusoft.ServiceModel;
+using Talnovia.ServiceModel;
 using System.IO;
 
 namespace Mirelio.Nodes

@@ -1,6 +1,5 @@
-using Parser;
 using System.Collections.Generic;
-using Eusoft.ServiceModel;
+using Talnovia.ServiceModel;
 using System.IO;
 
 namespace Mirelio.Nodes

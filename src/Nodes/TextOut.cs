@@ -1,5 +1,4 @@
 using System;
-using Eusoft.ServiceModel.Channels;
 
 namespace Mirelio.Nodes
 {
