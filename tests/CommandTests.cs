@@ -23,6 +23,9 @@ public class Calc
 	public string Paint(ConsoleColor color, double size) => $"{color} {size}";
 
 	[Command]
+	public string Join(string[] word, int[] n) => string.Join(" ", word ?? new string[0]) + " " + (n ?? new int[0]).Sum();
+
+	[Command]
 	public void Fail() => throw new InvalidOperationException("boom");
 
 	public int NotACommand() => 0;
@@ -95,7 +98,37 @@ public class CommandTests
 			"FAIL  - ",
 			"GREET - Greets someone.",
 			"HELP  - Show this help.",
+			"JOIN  - ",
 			"PAINT - " }, Run("help"));
 		Assert.Equal(new[] { "error: command nope not found" }, Run("help /commandName nope"));
+		Assert.Equal(Run("help"), Run("help "));
+	}
+
+	[Fact]
+	public void HelpDescribesOneCommand()
+	{
+		Assert.Equal(new[] {
+			"GREET - Greets someone.",
+			"  name (String, /name) - who",
+			"  times (Int32, /times, default 1)",
+			"  loud (Boolean, /loud)",
+			"JOIN - ",
+			"  word (String, /word, several values)",
+			"  n (Int32, /n, several values)",
+			"ADD - Adds two numbers.",
+			"  a (Int32, position 0)",
+			"  b (Int32, position 1)" }, Run("help /commandName greet", "help /commandName join", "help /commandName ADD"));
+	}
+
+	[Fact]
+	public void ArrayParametersTakeSeveralValues()
+	{
+		Assert.Equal(new[] { "a b 3", " 0" }, Run("join /word a /n 1 /word b /n 2", "join"));
+	}
+
+	[Fact]
+	public void TypedNamesFindCommandsWhateverTheirCase()
+	{
+		Assert.Equal(new[] { "3", "3" }, Run("ADD 1 2", "Add 1 2"));
 	}
 }

@@ -49,7 +49,7 @@ namespace Mirelio.Nodes
 
         public BaseCommandProvider()
         {
-            _commands = new Dictionary<string, Command>();
+            _commands = new Dictionary<string, Command>(System.StringComparer.OrdinalIgnoreCase);
         }
 
         public ICommandOutput Output { get { return _output; } set { _output = value; } }
@@ -178,7 +178,10 @@ namespace Mirelio.Nodes
                                 {
                                     if (argument.Multiple)
                                     {
-                                        arguments[i] = values;
+                                        // The method takes an array of the element type.
+                                        var array = System.Array.CreateInstance(argument.Type, values.Length);
+                                        System.Array.Copy(values, array, values.Length);
+                                        arguments[i] = array;
                                     }
                                     else
                                     {
@@ -282,7 +285,7 @@ namespace Mirelio.Nodes
                         break;
 
                     case 1:
-                        if (curChar != ' ')
+                        if (curChar != ' ' && curChar != '\0')
                         {
                             state = 2;
                             increment = false;

@@ -7,7 +7,6 @@ namespace Mirelio.Nodes
     /// <summary>
     /// Represent an option provider that run commands defined in a class
     /// Command are extended by using the CommandAttribute attribute.
-    /// Note: this provider cannot provide helpman pages.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public class MethodCommandProvider : BaseCommandProvider
@@ -50,6 +49,15 @@ namespace Mirelio.Nodes
                 Out(string.Format("{0} - {1}", command.Name.ToUpper().PadRight(maxLen, ' '), command.Description));
                 return;
             }
+            Out(string.Format("{0} - {1}", command.Name.ToUpper(), command.Description));
+            foreach (var argument in command.Arguments)
+            {
+                Out(string.Format("  {0} ({1}, {2}{3}{4}){5}", argument.Name, argument.Type.Name,
+                    argument.Optional ? "/" + argument.Name : "position " + argument.Index,
+                    argument.Multiple ? ", several values" : "",
+                    argument.DefaultValue != null ? ", default " + argument.DefaultValue : "",
+                    string.IsNullOrEmpty(argument.Description) ? "" : " - " + argument.Description));
+            }
         }
 
         public void ImportCommands(object obj)
@@ -90,7 +98,7 @@ namespace Mirelio.Nodes
                             a.Optional = true;
                             a.Type = a.Type.GetGenericArguments()[0];
                         }
-                        else if (a.Type.IsClass || a.Type == typeof(string) /*string is already a class so this is redudan but just to make sure*/)
+                        else if (parameter.ParameterType.IsClass || a.Type == typeof(string) /*string is already a class so this is redudan but just to make sure*/)
                         {
                             a.Optional = true;
                         }
