@@ -121,6 +121,17 @@ public class HistoryTests
 		history.Rollback(1);
 		Assert.Equal(new[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }, actions);
 	}
+
+	[Fact]
+	public void RollbackWorksWithSeveralHandlers()
+	{
+		var history = History("a", "b");
+		history.CollectionChanged += (s, e) => { };
+		history.CollectionChanged += (s, e) => { };
+		history.Rollback(1);
+		Assert.Equal(new[] { "a" }, history);
+		Assert.Equal(1, history.Version);
+	}
 }
 
 // Job 11: double-buffered collection.
@@ -186,6 +197,13 @@ public class MultipleDictionaryTests
 		Assert.Equal(new[] { "a" }, md.Keys);
 		Assert.Equal(new[] { 2 }, md["a"]);
 		Assert.Equal(1, md.Count);
+
+		md.Add("a", 1);
+		md.Add("a", 2);
+		md.Add("b", 1);
+		md.RemoveKey("b");
+		Assert.Equal(new[] { 2, 1, 2 }, md["a"]);
+		Assert.Equal(3, md.Count);
 
 		md.Clear();
 		Assert.Empty(md.Keys);

@@ -94,6 +94,16 @@ public class NodeTreeTests
 		Assert.Equal("content", content.Types().Single().Name);
 		Assert.Equal("x", new NameValueNode("n", "x", null).Value);
 	}
+
+	[Fact]
+	public void SetValueIsKeptOverLoadValue()
+	{
+		var content = new NameContentNode("content", new INode[0], null) { Value = 5 };
+		Assert.Equal(5, content.Value);
+		var lazy = new LazyNode { Value = 7 };
+		Assert.Equal(7, lazy.Value);
+		Assert.Equal(0, lazy.Loads);
+	}
 }
 
 // Job 6: node queries.
@@ -238,6 +248,21 @@ public class NodeResultTests
 		Assert.True(empty.IsEmpty);
 		Assert.True(empty.HasSingleValue);
 		Assert.Null(empty.Value(null));
+	}
+
+	[Fact]
+	public void AppendAfterNodesWereReadReachesThem()
+	{
+		var a = new ConstantNode(1, "a");
+		var b = new ConstantNode(2, "b");
+		var result = new NodeMixedResult(a);
+		result.Nodes();
+		result.Append(b);
+		result.Append("c");
+		var nodes = result.Nodes().ToArray();
+		Assert.Equal(new INode[] { a, b }, nodes.Take(2));
+		Assert.IsType<ConstantNode>(nodes[2]);
+		Assert.Equal("c", nodes[2].Value);
 	}
 
 	[Fact]

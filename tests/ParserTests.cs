@@ -36,6 +36,25 @@ public class ParserCacheTests
 	}
 
 	[Fact]
+	public void PartialResultsAreReturnedButNotCached()
+	{
+		var file = Path.GetTempFileName();
+		var cache = new LanguageParserCache<PartialParser>();
+		try
+		{
+			using (var reader = new StreamReader(file))
+				Assert.IsType<PartialResult>(cache.Parse(reader, LanguageParseFlags.UseCache));
+			using (var reader = new StreamReader(file))
+				Assert.IsType<PartialResult>(cache.Parse(reader, LanguageParseFlags.UseCache));
+			Assert.Equal(2, PartialParser.Parses);
+		}
+		finally
+		{
+			File.Delete(file);
+		}
+	}
+
+	[Fact]
 	public void ReadersWithoutAFileAreParsedDirectly()
 	{
 		var cache = new LanguageParserCache<TextLinesParser>();
@@ -45,6 +64,18 @@ public class ParserCacheTests
 		Assert.Equal("Cache", cache.Name);
 		Assert.Equal("TextLines", new TextLinesParser().Name);
 	}
+}
+
+public class PartialResult : IParseResult
+{
+	public bool IsPartial => true;
+}
+
+public class PartialParser : ILanguageParser
+{
+	public static int Parses;
+	public string Name => "Partial";
+	public object Parse(TextReader inputText, LanguageParseFlags flags) { Parses++; return new PartialResult(); }
 }
 
 public class Referenced : IReferenceObject

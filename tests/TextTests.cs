@@ -43,6 +43,25 @@ public class TextTests
 	}
 
 	[Fact]
+	public void CharNewlineIndentsLikeStringNewline()
+	{
+		var (writer, text) = Writer();
+		writer.IndentLevel = 1;
+		writer.Write("a").Write('\n').Write("b");
+		Assert.Equal($"a{Environment.NewLine}  b", text.ToString());
+	}
+
+	[Fact]
+	public void OnlyLineCommandsWriteALineBreak()
+	{
+		var (writer, text) = Writer();
+		new TextOutCommand { IndentLevel = 1, CommandType = TextOutCommandType.SectionStart }.WriteTo(writer);
+		new TextOutCommand { CommandType = TextOutCommandType.Tab }.WriteTo(writer);
+		writer.Write("a\nb");
+		Assert.Equal($"a{Environment.NewLine}  b", text.ToString());
+	}
+
+	[Fact]
 	public void TextOutAndCommandsWriteThroughTheWriter()
 	{
 		var (writer, text) = Writer();

@@ -13,7 +13,7 @@ namespace Mirelio.Nodes
 
         public override void Write(char[] buffer)
         {
-            base.Write(buffer);
+            System.Diagnostics.Debug.Write(new string(buffer));
         }
     }
 }

@@ -110,8 +110,7 @@ namespace Mirelio.Nodes
             {
                 // History is suspended so the undo steps are not recorded as new operations.
                 _suspendHistory = true;
-                using(BlockReentrancy())
-                    for (; _version != version; _version--)
+                for (; _version != version; _version--)
                     {
                         Operation op = _history.Pop();
                         switch (op.Type)

@@ -126,7 +126,7 @@ public class IndentTextWriter : IIndentTextWriter
 
 	public IndentTextWriter Write(char value)
 	{
-		WriteWork(value.ToString()); return this;
+		Write(value.ToString()); return this;
 	}
 
 	public IndentTextWriter Write(string value)

@@ -72,8 +72,8 @@ namespace Mirelio.Nodes
 
                     // Parse text
                     object result = InnerParser.Parse(inputText, flags);
-                    // Partial results are not cached and null is returned for them, and LastEdit
-                    // keeps its earlier value.
+                    // Partial results are returned but not cached, and LastEdit keeps its earlier
+                    // value.
                     if (result is IParseResult && ((IParseResult)result).IsPartial)
                         entry.ParseResult = null;
                     else
@@ -81,7 +81,7 @@ namespace Mirelio.Nodes
                         entry.LastEdit = lastWriteTime;
                         entry.ParseResult = result;
                     }
-                    return entry.ParseResult;
+                    return result;
                 }
             }
             // Readers not backed by a file are always parsed directly.

@@ -85,8 +85,8 @@ namespace Mirelio.Nodes
             }
             set
             {
-                // Setting the value does not set ValueLoaded, so a later read still calls
-                // LoadValue and replaces the assigned value.
+                // Setting the value marks it loaded, so a later read keeps the assigned value.
+                _state |= NodeState.ValueLoaded;
                 _value = value;
             }
         }

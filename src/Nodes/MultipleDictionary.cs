@@ -19,13 +19,15 @@ public class MultipleDictionary<TKey,TValue>
 
 	public void RemoveKey(TKey key)
 	{
-		if (!_dictionary.ContainsKey(key)) return;
-		// The values are copied first because the indexer walks the linked nodes lazily, and those
-		// nodes are removed inside this loop.
-		foreach (var item in this[key].ToArray())
+		if (!_dictionary.TryGetValue(key, out var element)) return;
+		// Removes the key's own nodes, taking each next node before its predecessor is removed.
+		var node = element.FirstNode;
+		for (int ix = 0; ix < element.Count; ix++)
 		{
-			_values.Remove(item);
-			_valuesList.Remove(item);
+			var next = node.Next;
+			_values.Remove(node.Value);
+			_valuesList.Remove(node);
+			node = next;
 		}
 		_dictionary.Remove(key);
 	}

@@ -122,9 +122,8 @@ namespace Mirelio.Nodes
             {
                 if (_containsOnlyNodes)
                 {
-                    // Cast is lazy, so this view follows later appends without needing
-                    // AppendNodes.
-                    _resultNodes = _result.Cast<INode>();
+                    // A list of its own, so later appends reach it through AppendNodes.
+                    _resultNodes = _resultNodesList = _result.Cast<INode>().ToList();
                 }
                 else
                 {

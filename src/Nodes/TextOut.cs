@@ -60,9 +60,9 @@ namespace Mirelio.Nodes
                 writer.IndentAdd(IndentLevel, IndentChars);
             if (IndentLevel < 0)
                 writer.IndentSub(-IndentLevel);
-            // The Line flag writes a line break after the indent change, so the new indent applies
-            // to the next line.
-            if ((CommandType & TextOutCommandType.Line) != 0)
+            // A Line command writes a line break after the indent change, so the new indent
+            // applies to the next line.
+            if (CommandType == TextOutCommandType.Line)
                 writer.WriteLine("");
         }
 
