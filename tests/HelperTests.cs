@@ -66,6 +66,8 @@ public class HelperTests
 		Assert.All(new[] { typeof(int), typeof(string), typeof(Guid), typeof(DateTime), typeof(DayOfWeek), typeof(decimal) }, t => Assert.True(t.IsSimple()));
 		Assert.False(typeof(object).IsSimple());
 		Assert.True(typeof(char).IsInteger());
+		Assert.True(typeof(sbyte).IsInteger());
+		Assert.True(typeof(sbyte).IsNumeric());
 		Assert.False(typeof(double).IsInteger());
 		Assert.True(typeof(float).IsReal());
 		Assert.True(typeof(ulong).IsNumeric());
@@ -73,6 +75,8 @@ public class HelperTests
 		Assert.True(typeof(int[]).IsCollection());
 		Assert.True(typeof(ArrayList).IsCollection());
 		Assert.True(typeof(ICollection<int>).IsCollection());
+		Assert.True(typeof(IList<int>).IsCollection());
+		Assert.True(typeof(HashSet<int>).IsCollection());
 		Assert.False(typeof(string).IsCollection());
 		Assert.False(((Type)null).IsCollection());
 		Assert.Equal(new[] { typeof(ArrayList), typeof(object) }, typeof(ArrayList).EnumBaseTypes(true).Take(2));
@@ -86,6 +90,7 @@ public class HelperTests
 		Assert.Equal(typeof(int), typeof(Dictionary<int, string>).GetCollectionElementType());
 		Assert.Equal(typeof(object), typeof(ArrayList).GetCollectionElementType());
 		Assert.Null(typeof(object).GetCollectionElementType());
+		Assert.Equal(typeof(string), typeof(NameValueCollection).GetCollectionElementType());
 		Assert.Equal(typeof(int), typeof(Sample).GetPropertyType("count"));
 		Assert.Equal(typeof(string), typeof(Sample).GetPropertyType("TITLE"));
 		Assert.Null(typeof(Sample).GetPropertyType("missing"));
@@ -107,6 +112,7 @@ public class HelperTests
 		Assert.Equal("System.Collections.Generic.Dictionary<System.Int32,System.Collections.Generic.List<System.String>>",
 			typeof(Dictionary<int, List<string>>).Format());
 		Assert.Equal("System.String", typeof(string).Format());
+		Assert.Equal("System.Collections.Generic.List+Enumerator<System.Int32>", typeof(List<int>.Enumerator).Format());
 	}
 
 	[Fact]

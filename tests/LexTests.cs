@@ -78,6 +78,15 @@ public class LexTests
 	}
 
 	[Fact]
+	public void LiteralsMatchOrdinally()
+	{
+		var scanner = Scanner();
+		Assert.Null(scanner.ScanSingle("\u00AD=", 0, 2));
+		Assert.Equal("op", scanner.ScanSingle("\u00AD=", 1, 1).Item.Name);
+		Assert.Equal(1, scanner.ScanSingle("=\0=", 0, 3).Length);
+	}
+
+	[Fact]
 	public void ItemsMatchOnTheirOwn()
 	{
 		var text = new LexString();

@@ -18,7 +18,7 @@ namespace Mirelio.Lex
             if (startIndex > 0 || length != text.Length)
                 text = text.Substring(startIndex, length);
 
-            if (text.StartsWith(Value))
+            if (text.StartsWith(Value, System.StringComparison.Ordinal))
                 return Value.Length;
 
             return -1;

@@ -37,7 +37,7 @@ namespace System.Extension
         public static bool IsInteger(this Type type)
         {
             // char is counted as an integer type here.
-            return type == typeof(byte) || type == typeof(short) || type == typeof(int) || type == typeof(long) || type == typeof(char) || type == typeof(ushort) || type == typeof(uint) || type == typeof(ulong);
+            return type == typeof(byte) || type == typeof(short) || type == typeof(int) || type == typeof(long) || type == typeof(char) || type == typeof(ushort) || type == typeof(uint) || type == typeof(ulong) || type == typeof(sbyte);
         }
 
         public static bool IsReal(this Type type)
@@ -51,15 +51,15 @@ namespace System.Extension
         }
 
         /// <summary>
-        /// Null gives false; arrays, non-generic ICollection and closed generics of
-        /// ICollection&lt;&gt; are accepted.
+        /// Null gives false; arrays, non-generic ICollection and types that are or implement
+        /// ICollection&lt;T&gt; are accepted.
         /// </summary>
         public static bool IsCollection(this Type type)
         {
             if (type == null)
                 return false;
 
-            return type.IsArray || typeof(Collections.ICollection).IsAssignableFrom(type) || type.IsGenericType && typeof(Collections.Generic.ICollection<>).IsAssignableFrom(type.GetGenericTypeDefinition());
+            return type.IsArray || typeof(Collections.ICollection).IsAssignableFrom(type) || type.EnumBaseTypes(true).Any(a => a.IsGenericType && a.GetGenericTypeDefinition() == typeof(Collections.Generic.ICollection<>));
         }
 
         public static IEnumerable<Type> EnumBaseTypes(this Type type)
@@ -132,7 +132,8 @@ namespace System.Extension
             if (member != null)
                 return member;
 
-            var property = type.GetProperty(propertyName, flags);
+            // Overloaded indexers share one name, so the first property with the name is taken.
+            var property = type.GetProperties(flags).FirstOrDefault(a => string.Equals(a.Name, propertyName, StringComparison.OrdinalIgnoreCase));
             if (property != null)
                 return property;
 
@@ -208,9 +209,8 @@ namespace System.Extension
             if (type.IsGenericType)
             {
                 var name = type.GetGenericTypeDefinition().FullName;
-                // Drops the arity suffix after the backtick in the generic definition name.
-                var idx = name.LastIndexOf('`');
-                builder.Append(name.Substring(0, idx));
+                // Drops every arity mark (a backtick and its digits), so nested type names stay.
+                builder.Append(Text.RegularExpressions.Regex.Replace(name, "`[0-9]+", ""));
 
                 builder.Append('<');
                 var args = type.GetGenericArguments();
