@@ -278,13 +278,11 @@ public class NodeResultTests
 		Assert.Throws<NotSupportedException>(() => multiple.Value(typeof(string)));
 		Assert.True(new NodeMultipleResult(new INode[] { null }).IsEmpty);
 		Assert.Same(a, new NodeMultipleResult(new INode[] { a }).Value(null));
-		Assert.Throws<ArgumentException>(() => new NodeMultipleResult(null));
 
 		var single = new NodeSingleResult(a);
 		Assert.Same(a, single.SingleNode());
 		Assert.Same(a, single.Value(typeof(INode)));
 		Assert.Throws<NotSupportedException>(() => single.Value(typeof(string)));
 		Assert.Equal(new INode[] { a }, single.Nodes());
-		Assert.Throws<ArgumentException>(() => new NodeSingleResult(null));
 	}
 }

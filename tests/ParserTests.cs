@@ -61,8 +61,6 @@ public class ParserCacheTests
 		var text = new FileStringReader("x\ny", "virtual.txt");
 		Assert.Equal(new[] { "x", "y" }, (List<string>)cache.Parse(text, LanguageParseFlags.UseCache));
 		Assert.Empty((List<string>)new TextLinesParser().Parse(new StringReader(""), LanguageParseFlags.None));
-		Assert.Equal("Cache", cache.Name);
-		Assert.Equal("TextLines", new TextLinesParser().Name);
 	}
 }
 

@@ -20,7 +20,7 @@ public class MultipleDictionary<TKey,TValue>
 	public void RemoveKey(TKey key)
 	{
 		if (!_dictionary.TryGetValue(key, out var element)) return;
-		// Removes the key's own nodes, taking each next node before its predecessor is removed.
+		// Removes the key's own run of nodes, reading each node's successor before removing it.
 		var node = element.FirstNode;
 		for (int ix = 0; ix < element.Count; ix++)
 		{
