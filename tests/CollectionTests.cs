@@ -96,6 +96,11 @@ public class HistoryTests
 		Assert.Empty(history);
 		Assert.Equal(0, history.Version);
 		Assert.Empty(history.History);
+
+		var filled = new HistoryCollection<string> { "a" };
+		filled.HistoryEnabled = true;
+		filled.RemoveAt(0);
+		Assert.Equal(new[] { "a" }, filled.CreatePastVersion(0));
 	}
 
 	[Fact]

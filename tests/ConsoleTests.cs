@@ -41,10 +41,10 @@ public class ConsoleTests
 	[Fact]
 	public void RunPrintsResultsAndErrorsUntilClose()
 	{
-		var console = new ScriptConsole("add 1 2", "both /a x /b y", "nope", "quit", "add 5 5");
+		var console = new ScriptConsole("add 1 2", "both /a x /b y", "both /a x", "nope", "quit", "add 5 5");
 		Start(console, out _).Run();
-		Assert.Equal("3\nx\ny\nerror: Unknown command.\n", console.Out.ToString().Replace("\r", ""));
-		Assert.Equal(new[] { "> ", "> ", "> ", "> " }, console.Prompts);
+		Assert.Equal("3\nx\ny\nx\n\nerror: Unknown command.\n", console.Out.ToString().Replace("\r", ""));
+		Assert.Equal(new[] { "> ", "> ", "> ", "> ", "> " }, console.Prompts);
 	}
 
 	[Fact]

@@ -67,6 +67,8 @@ public class LexTests
 	public void UpDirectionCountsLinesDown()
 	{
 		Assert.Equal(new[] { 5, 4, 3 }, Scanner().Scan(new[] { "a", "b", "c" }, 5, ScanDirection.Up).Select(t => t.Line));
+		Assert.Equal(new[] { "5:0:1:ident:0", "5:1:1:space:0", "5:2:2:comment:1", "4:0:1:ident:0" },
+			Describe(Scanner().Scan(new[] { "a /*", "b" }, 5, ScanDirection.Up)));
 	}
 
 	[Fact]

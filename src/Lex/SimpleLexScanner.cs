@@ -75,8 +75,8 @@ namespace Mirelio.Lex
         }
 
         /// <summary>
-        /// Line numbers count down from baseLineIndex when scanning Up; state carries across lines
-        /// through the previous token.
+        /// Line numbers count down from baseLineIndex when scanning Up; state carries down across
+        /// lines through the previous token, and each line scanned Up starts afresh.
         /// </summary>
         public IEnumerable<LexToken> Scan(IEnumerable<string> lines, int baseLineIndex = 0, ScanDirection direction = ScanDirection.Down)
         {
@@ -87,6 +87,8 @@ namespace Mirelio.Lex
             foreach (var line in lines)
             {
                 int startIndex = 0;
+                if (direction == ScanDirection.Up)
+                    itemToken = null;
                 while (true)
                 {
                     var item = ScanSingle(line, startIndex, line.Length - startIndex, itemToken == null ? -1 : itemToken.Item.ItemId, itemToken == null ? 0 : itemToken.State);

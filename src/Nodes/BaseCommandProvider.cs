@@ -374,7 +374,7 @@ namespace Mirelio.Nodes
                         break;
 
                     case 8: // argument value quoted
-                        if (curChar == '"')
+                        if (curChar == '"' || curChar == '\0')
                         {
                             curArg.Value = curText.ToString();
                             state = 7;

@@ -80,7 +80,7 @@ namespace Mirelio.Nodes
             {
                 return string.Format("error: {0}", value.ToString());
             }
-            return value.ToString();
+            return value?.ToString();
         }
 
         public virtual void Out(object obj)

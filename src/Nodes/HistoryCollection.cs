@@ -33,10 +33,12 @@ namespace Mirelio.Nodes
         protected bool _suspendHistory;
         protected int _changesVersion;
         protected int _version;
+        protected List<T> _initialItems;
 
         public HistoryCollection()
         {
             _history = new Stack<Operation>();
+            _initialItems = new List<T>();
             _version = 0;
         }
 
@@ -50,12 +52,13 @@ namespace Mirelio.Nodes
             get { return _historyEnabled; }
             set
             {
-                // Turning history on or off clears all recorded operations and resets Version to
-                // 0.
+                // Turning history on or off clears all recorded operations, resets Version to 0 and
+                // keeps the items held then as the start of past versions.
                 if (_historyEnabled == value)
                     return;
                 _historyEnabled = value;
                 _history.Clear();
+                _initialItems = this.ToList();
                 _version = 0;
             }
         }
@@ -75,8 +78,9 @@ namespace Mirelio.Nodes
             if (version > _version || version < 0)
                 throw new ArgumentException("Invalid version.", "version");
 
-            Collection<T> result = new Collection<T>();
-            // Replays the first version operations, oldest first, onto an empty collection.
+            Collection<T> result = new Collection<T>(_initialItems.ToList());
+            // Replays the first version operations, oldest first, onto the items held when history
+            // was turned on.
             foreach (Operation op in _history.Reverse().Take(version))
             {
                 switch (op.Type)

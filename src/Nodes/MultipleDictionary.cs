@@ -8,11 +8,11 @@ public class MultipleDictionary<TKey,TValue>
 {
 	protected LinkedList<TValue> _valuesList;
 	protected SortedDictionary<TKey, ElementInfo> _dictionary;
-	protected List<TValue> _values;
+	protected List<LinkedListNode<TValue>> _values;
 
 	public MultipleDictionary()
 	{
-		_values = new List<TValue>();
+		_values = new List<LinkedListNode<TValue>>();
 		_valuesList = new LinkedList<TValue>();
 		_dictionary = new SortedDictionary<TKey, ElementInfo>();
 	}
@@ -25,7 +25,7 @@ public class MultipleDictionary<TKey,TValue>
 		for (int ix = 0; ix < element.Count; ix++)
 		{
 			var next = node.Next;
-			_values.Remove(node.Value);
+			_values.Remove(node);
 			_valuesList.Remove(node);
 			node = next;
 		}
@@ -51,7 +51,7 @@ public class MultipleDictionary<TKey,TValue>
 			element.LastNode = element.FirstNode;
 			_dictionary[key] = element;
 		}
-		_values.Add(value);
+		_values.Add(element.LastNode);
 	}
 
 	public IEnumerable<TValue> this[TKey key]
@@ -80,7 +80,7 @@ public class MultipleDictionary<TKey,TValue>
 		_values.Clear();
 	}
 
-	public IEnumerable<TValue> Values => _values;
+	public IEnumerable<TValue> Values => _values.Select(node => node.Value);
 
 	public IEnumerable<TKey> Keys => _dictionary.Keys;
 

@@ -42,8 +42,8 @@ namespace System.Extension
         /// </summary>
         public static bool StartsWithSequence<T>(this IEnumerable<T> source, IEnumerable<T> target, Func<T,T,bool> comparer)
         {
-            var thisEnumerator = source.GetEnumerator();
-            var targetEnumerator = target.GetEnumerator();
+            using var thisEnumerator = source.GetEnumerator();
+            using var targetEnumerator = target.GetEnumerator();
 
             while (true)
             {
@@ -69,8 +69,8 @@ namespace System.Extension
         /// </summary>
         public static bool SequenceEqual<T>(this IEnumerable<T> source, IEnumerable<T> target, Func<T, T, bool> comparer)
         {
-            var thisEnumerator = source.GetEnumerator();
-            var targetEnumerator = target.GetEnumerator();
+            using var thisEnumerator = source.GetEnumerator();
+            using var targetEnumerator = target.GetEnumerator();
 
             while (true)
             {

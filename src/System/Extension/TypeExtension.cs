@@ -224,6 +224,13 @@ namespace System.Extension
                 builder.Append('>');
                 return;
             }
+            // Arrays format their element type, so an array of a generic type keeps the brackets.
+            if (type.IsArray)
+            {
+                Format(type.GetElementType(), builder);
+                builder.Append('[').Append(',', type.GetArrayRank() - 1).Append(']');
+                return;
+            }
 
             builder.Append(type.FullName);
         }
