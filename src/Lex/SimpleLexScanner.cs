@@ -55,22 +55,22 @@ namespace Mirelio.Lex
         public static int MatchAny(IEnumerable<ILexItem> items, string text, int startIndex, int length, ref int state)
         {
             int matchLen = -1;
-            int mmState = state;
+            int matchState = state;
 
             foreach (var item in items)
             {
                 // Each item gets its own copy of state so a failing item cannot disturb the
                 // others.
-                int sState = state;
-                int len = item.Match(text, startIndex, length, ref sState);
+                int itemState = state;
+                int len = item.Match(text, startIndex, length, ref itemState);
                 if (len > -1 && len > matchLen)
                 {
                     matchLen = len;
-                    mmState = sState;
+                    matchState = itemState;
                 }
             }
 
-            state = mmState;
+            state = matchState;
             return matchLen;
         }
 
@@ -127,8 +127,8 @@ namespace Mirelio.Lex
 
             foreach (var item in items)
             {
-                int sState = state;
-                int len = item.Match(text, startIndex, length, ref sState);
+                int itemState = state;
+                int len = item.Match(text, startIndex, length, ref itemState);
                 // Zero-length matches are ignored so the scan always moves forward.
                 if (len > 0)
                 {
@@ -138,7 +138,7 @@ namespace Mirelio.Lex
                             result = new LexToken();
 
                         result.Length = len;
-                        result.State = sState;
+                        result.State = itemState;
                         result.StartIndex = startIndex;
                         result.Item = item;
                     }
