@@ -220,7 +220,7 @@ namespace Mirelio.Nodes
                 }
                 else
                 {
-                    OutError(string.Format("Unknown command."));
+                    OutError("Unknown command.");
                     return;
                 }
             }

@@ -25,7 +25,7 @@ namespace Mirelio.Nodes
         /// <summary>
         /// Service lookup falls back to the console and then the command provider.
         /// </summary>
-        public override object RequireLocal(Talnovia.ServiceModel.IServiceRequest request)
+        public override object RequireLocal(IServiceRequest request)
         {
             var result = base.RequireLocal(request);
             if (result != null)

@@ -215,7 +215,7 @@ namespace Mirelio.Nodes
             this._nodes = nodes.Where(a => a != null);
         }
 
-        #region IXPathResult Members
+        #region INodeResult Members
 
         public IEnumerable<INode> Nodes()
         {
